@@ -1,0 +1,51 @@
+using Features.Modules;
+using Features.Player;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Features.Level
+{
+    /// <summary>
+    /// A reroll spends a roll if any are left, otherwise 1 health.
+    /// </summary>
+    public sealed class RerollBtn : ProvidedButton<PlayerModule>
+    {
+        [SerializeField] private Sprite hpIcon;
+        [SerializeField] private Sprite rollsIcon;
+        [SerializeField] private Image image;
+        [SerializeField] private ItemsRandomizer itemsRandomizer;
+
+        protected override void UpdateView()
+        {
+            base.UpdateView();
+            // Subscribed here and removed in OnDisable.
+            module.OnHpChange += UpdateIcon;
+            module.OnRollChange += UpdateIcon;
+            UpdateIcon();
+        }
+
+        private void UpdateIcon()
+        {
+            image.sprite = module.Rolls > 0 ? rollsIcon : hpIcon;
+            // Disabled at 1 health or less, so a reroll paid with health never takes health to 0.
+            button.enabled = module.Health > 1;
+        }
+
+        protected override void OnClick()
+        {
+            if (module.Rolls > 0) {
+                module.Rolls--;
+            } else {
+                module.Health--;
+            }
+            itemsRandomizer.UpdateOffer();
+        }
+
+        protected override void OnDisable()
+        {
+            base.OnDisable();
+            module.OnHpChange -= UpdateIcon;
+            module.OnRollChange -= UpdateIcon;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Features.Level
+{
+    public sealed class TraitView : AbstractHintView<AbstractTraitData>
+    {
+        protected override void SelectData()
+        {
+            module.SelectTrait(data);
+        }
+    }
+}
