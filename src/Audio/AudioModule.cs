@@ -19,7 +19,7 @@ namespace Features.Audio
         /// Clips are cached in the sounds dictionary once loaded, so each file name goes through
         /// the loader at most once.
         /// </summary>
-        private readonly AssetLoader<AudioClip> loader = new AssetLoader<AudioClip>(limit: 50);
+        private readonly AssetLoader<AudioClip> loader = new AssetLoader<AudioClip>(capacity: 50);
         private readonly Dictionary<string, AudioClip> sounds = new Dictionary<string, AudioClip>();
 
         private float masterVolume;

@@ -146,7 +146,7 @@ namespace Features.Level
 
         public ItemData GetRndItem()
         {
-            return playerModule.Items[UnityEngine.Random.Range(0, items.Count)];
+            return playerModule.Items[UnityEngine.Random.Range(0, playerModule.Items.Count)];
         }
 
         public Sprite GetSprite(string name)
@@ -201,7 +201,7 @@ namespace Features.Level
             await uiModule.Open(WindowInfo.Newspaper, true);
             if (Current.StartDialogue != null) {
                 locModule.SetDialogue(Current.StartDialogue);
-                await uiModule.Open(WindowInfo.Dialogue);
+                await uiModule.Open(WindowInfo.Dialogue, false);
             }
         }
 
@@ -414,7 +414,7 @@ namespace Features.Level
         {
             isLastWin = GetResult();
             await uiModule.Open(WindowInfo.Result, true);
-            locModule.StartDialogue(isLastWin ? "win0" : "lose0", WindowInfo.Dialogue);
+            locModule.StartDialogue(isLastWin ? "win0" : "lose0", WindowInfo.Dialogue, false);
         }
 
         /// <summary>
@@ -487,8 +487,8 @@ namespace Features.Level
 
             isRandom = !saveModule.Data.StoryMode;
             if (!isRandom) {
-                // Completed days are skipped, so the queue starts at the saved day index.
-                for (int i = lvlIndex; i < data.StoryModeLevels.Count; i++) {
+                // Completed days are skipped, and a day restored as Current is not queued again.
+                for (int i = saveModule.Data.Last == null ? lvlIndex : lvlIndex + 1; i < data.StoryModeLevels.Count; i++) {
                     levels.Enqueue(data.StoryModeLevels[i]);
                 }
             }

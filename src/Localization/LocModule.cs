@@ -6,6 +6,7 @@ using Features.Loading;
 using Features.Modules;
 using Features.UI;
 using UnityEngine;
+using UnityEngine.AddressableAssets;
 using UnityEngine.U2D;
 
 namespace Features.Localization
@@ -77,14 +78,14 @@ namespace Features.Localization
             uiText = await assetLoader.GetAsset(uiAssetPath);
 
             csvLoader.Load(uiText.text, key);
+            spriteAtlas = await Addressables.LoadAssetAsync<SpriteAtlas>(atlasPath).Task;
             
             Loaded = true;
         }
 
         public Sprite GetSpriteFromAtlas(string name)
         {
-            // A null name becomes an empty string. spriteAtlas must be assigned before this method
-            // is called.
+            // A null name becomes an empty string. spriteAtlas is loaded in LoadUi, before Loaded.
             return spriteAtlas.GetSprite(name ?? "");
         }
               

@@ -100,7 +100,7 @@ namespace Features.UI
         protected virtual void CheckHover()
         {
             // The null camera argument matches a canvas in Screen Space Overlay mode.
-            Index = TMP_TextUtilities.FindIntersectingLink(tmpText, Input.mousePosition, null);
+            Index = TMP_TextUtilities.FindIntersectingLink(tmpText, UnityEngine.Input.mousePosition, null);
         }
         
         /// <summary>

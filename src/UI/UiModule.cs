@@ -4,6 +4,7 @@ using Features.Loading;
 using Features.Modules;
 using UnityEngine;
 using UnityEngine.InputSystem;
+using UnityEngine.InputSystem.Utilities;
 using UnityEngine.SceneManagement;
 
 namespace Features.UI
@@ -64,6 +65,7 @@ namespace Features.UI
             SceneManager.sceneLoaded += OnLoad;
             Controls = new PlayerInput();
             Controls.Enable();
+            InputSystem.onAnyButtonPress.Call(control => InputDevice = control.device);
 
             Loaded = true;
         }
