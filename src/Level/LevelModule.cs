@@ -486,6 +486,7 @@ namespace Features.Level
             }
 
             isRandom = !saveModule.Data.StoryMode;
+            isHardMode = saveModule.Data.IsHardMode;
             if (!isRandom) {
                 // Completed days are skipped, and a day restored as Current is not queued again.
                 for (int i = saveModule.Data.Last == null ? lvlIndex : lvlIndex + 1; i < data.StoryModeLevels.Count; i++) {
