@@ -113,6 +113,7 @@ namespace Features.Audio
                 yield return null;
                 elapsed += Time.unscaledDeltaTime;
             }
+            bgmSource.volume = endVol;
         }
 
         public void PlaySound(AudioClip clip)

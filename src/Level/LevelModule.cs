@@ -223,11 +223,12 @@ namespace Features.Level
 
         private bool isLastWin;
         /// <summary>
-        /// Past the last story day this plays the cutscene again instead of advancing.
+        /// Past the last story day this plays the cutscene again instead of advancing. Endless runs
+        /// always advance.
         /// </summary>
         public void NextDay()
         {
-            if (lvlIndex >= maxStoryDays) {
+            if (!isRandom && lvlIndex >= maxStoryDays) {
                 StartCutscene(startCutscene);
             } else {
                 Current = GetNextLevel();

@@ -14,7 +14,7 @@ using UnityEngine.UI;
 namespace StandIn
 {
     /// <summary>
-    /// look, click PATH, hover PATH [N], press keyboard|gamepad, set PATH VALUE, wait SECONDS, quit.
+    /// look, click PATH [I], hover PATH [N], press keyboard|gamepad, set PATH VALUE, wait SECONDS, quit.
     /// PATH names the active object whose path ends with it (segments compared without "(Clone)"); of several,
     /// the last in drawing order (roots in creation order, children depth first) wins: the one on top.
     /// </summary>
@@ -65,8 +65,8 @@ namespace StandIn
                     case "press" when words.Length == 2:
                         Press(words[1]);
                         break;
-                    case "click" when words.Length == 2:
-                        Click(words[1]);
+                    case "click" when words.Length is 2 or 3:
+                        Click(words[1], words.Length == 3 ? int.Parse(words[2], CultureInfo.InvariantCulture) : -1);
                         break;
                     case "hover" when words.Length is 2 or 3:
                         Hover(words[1], words.Length == 3 ? int.Parse(words[2], CultureInfo.InvariantCulture) : 0);
@@ -75,7 +75,7 @@ namespace StandIn
                         Set(words[1], Number(words[2]));
                         break;
                     default:
-                        Engine.Err.WriteLine($"unknown command: {line.Trim()} (look, click PATH, hover PATH [N], press keyboard|gamepad, set PATH VALUE, wait SECONDS, quit)");
+                        Engine.Err.WriteLine($"unknown command: {line.Trim()} (look, click PATH [I], hover PATH [N], press keyboard|gamepad, set PATH VALUE, wait SECONDS, quit)");
                         break;
                 }
             }
@@ -90,26 +90,23 @@ namespace StandIn
             return true;
         }
 
-        /// <summary>The active object whose path ends with path (see the class summary); null when none.</summary>
-        public static GameObject Find(string path)
+        /// <summary>The active object whose path ends with path (see the class summary), or the index-th of them in
+        /// drawing order when index is not negative; null when none.</summary>
+        public static GameObject Find(string path, int index = -1)
         {
             var wanted = Segments(path);
-            GameObject found = null;
-            foreach (var go in Shown())
+            var found = Shown().Where(go =>
             {
                 var segments = Path(go).Split('/');
-                if (wanted.Length > 0 && segments.Length >= wanted.Length && segments.Skip(segments.Length - wanted.Length).SequenceEqual(wanted))
-                {
-                    found = go;
-                }
-            }
-            return found;
+                return wanted.Length > 0 && segments.Length >= wanted.Length && segments.Skip(segments.Length - wanted.Length).SequenceEqual(wanted);
+            }).ToList();
+            return index < 0 ? found.LastOrDefault() : found.ElementAtOrDefault(index);
         }
 
         /// <summary>A mouse click: a Mouse button press, selection, then pointer-click to the handlers of the object (or, as Unity, of its nearest parent that has some).</summary>
-        public static void Click(string path)
+        public static void Click(string path, int index = -1)
         {
-            var target = Require(path);
+            var target = Find(path, index) ?? throw new ArgumentException($"no active object at {path}");
             InputSystem.Press(Mouse.current);
             EventSystem.current.SetSelectedGameObject(target);
             var data = new PointerEventData();
