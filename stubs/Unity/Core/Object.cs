@@ -267,7 +267,6 @@ namespace UnityEngine
             }
         }
 
-        public void StopAllCoroutines() => Engine.StopCoroutines(this);
     }
 
     /// <summary>The place of a GameObject in its hierarchy.</summary>

@@ -58,9 +58,7 @@ namespace UnityEngine
 
         public static Color gray => new Color(0.5f, 0.5f, 0.5f);
 
-        public static Color black => new Color(0, 0, 0);
 
-        public static Color clear => new Color(0, 0, 0, 0);
 
         public static Color Lerp(Color a, Color b, float t)
         {
@@ -130,28 +128,13 @@ namespace UnityEngine
     {
         public float time;
         public float value;
-
-        public Keyframe(float time, float value)
-        {
-            this.time = time;
-            this.value = value;
-        }
     }
 
     /// <summary>A curve through its keys, evaluated linearly between them and flat outside.</summary>
     [Serializable]
     public class AnimationCurve
     {
-        public Keyframe[] keys;
-
-        public AnimationCurve() : this(new Keyframe[0])
-        {
-        }
-
-        public AnimationCurve(params Keyframe[] keys) => this.keys = keys;
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
-            new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
+        public Keyframe[] keys = new Keyframe[0];
 
         public float Evaluate(float time)
         {
