@@ -36,10 +36,8 @@ namespace Features.Player
             get => health;
             set
             {
-                value = Mathf.Clamp(value, 0, saveModule.Data.MaxHealth);
-                if (health != value)
+                if (Change(ref health, value, saveModule.Data.MaxHealth))
                 {
-                    health = value;
                     OnHpChange();
                 }
             }
@@ -53,13 +51,25 @@ namespace Features.Player
             get => rolls;
             set
             {
-                value = Mathf.Clamp(value, 0, saveModule.Data.MaxRolls);
-                if (rolls != value)
+                if (Change(ref rolls, value, saveModule.Data.MaxRolls))
                 {
-                    rolls = value;
                     OnRollChange();
                 }
             }
+        }
+
+        /// <summary>
+        /// Sets the field to the value kept within 0..max and tells whether it changed.
+        /// </summary>
+        private static bool Change(ref int field, int value, int max)
+        {
+            value = Mathf.Clamp(value, 0, max);
+            if (field == value)
+            {
+                return false;
+            }
+            field = value;
+            return true;
         }
 
         protected override void CreateModule()
