@@ -92,7 +92,7 @@ namespace StandIn
         private static IEnumerable<JsonElement> Items(JsonElement node, string name) =>
             node.TryGetProperty(name, out var items) ? items.EnumerateArray() : Enumerable.Empty<JsonElement>();
 
-        private static IEnumerable<Component> Own(GameObject go) => go.GetComponentsInChildren<Component>(true).Where(c => c.gameObject == go);
+        private static IEnumerable<Component> Own(GameObject go) => go.GetComponents<Component>();
 
         /// <summary>A Component type by simple or full name over the loaded assemblies.</summary>
         private static Type FindType(string name)

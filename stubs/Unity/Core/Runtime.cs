@@ -11,7 +11,6 @@ namespace UnityEngine
 
         public static float unscaledDeltaTime => Engine.StepSeconds;
 
-
         public static float unscaledTime => (float)Engine.Now;
     }
 

@@ -106,7 +106,7 @@ namespace StandIn
         /// <summary>A mouse click: a Mouse button press, selection, then pointer-click to the handlers of the object (or, as Unity, of its nearest parent that has some).</summary>
         public static void Click(string path, int index = -1)
         {
-            var target = Find(path, index) ?? throw new ArgumentException($"no active object at {path}");
+            var target = Require(path, index);
             InputSystem.Press(Mouse.current);
             EventSystem.current.SetSelectedGameObject(target);
             var data = new PointerEventData();
@@ -215,7 +215,7 @@ namespace StandIn
 
         private static string[] Segments(string path) => path.Replace("(Clone)", "").Split('/', StringSplitOptions.RemoveEmptyEntries);
 
-        private static GameObject Require(string path) => Find(path) ?? throw new ArgumentException($"no active object at {path}");
+        private static GameObject Require(string path, int index = -1) => Find(path, index) ?? throw new ArgumentException($"no active object at {path}");
 
         private static float Number(string text) => float.Parse(text, NumberStyles.Float, CultureInfo.InvariantCulture);
 
