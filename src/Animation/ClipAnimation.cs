@@ -9,6 +9,8 @@ namespace Features.Animation
     /// </summary>
     public sealed class ClipAnimation : FadeCanvasAnimation, StartAnimation
     {
+        private Coroutine clip;
+
         private IEnumerator Clip()
         {
             // The active check only runs between full cycles, so a cycle in progress completes.
@@ -20,6 +22,21 @@ namespace Features.Animation
             }
         }
 
-        public void Play() => StartCoroutine(Clip());
+        /// <summary>
+        /// A second Play replaces the running blink instead of adding another.
+        /// </summary>
+        public void Play()
+        {
+            Stop();
+            clip = StartCoroutine(Clip());
+        }
+
+        public override void Stop()
+        {
+            if (clip != null)
+            {
+                StopCoroutine(clip);
+            }
+        }
     }
 }

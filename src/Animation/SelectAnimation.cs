@@ -77,6 +77,7 @@ namespace Features.Animation
                 yield return null;
                 time += Time.unscaledDeltaTime;
             }
+            image.color = target;
 
             // Holds each color for pauseTime before the next fade begins.
             yield return waitForSeconds;

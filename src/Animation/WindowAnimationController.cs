@@ -45,9 +45,7 @@ namespace Features.Animation
 
             gameObject.SetActive(true);
 
-            // The animations are started here and again at the start of StartDelay, so each Play
-            // runs twice per call.
-            startAnimations.ForEach(anim => anim.Play());
+            // StartDelay starts the animations.
             coroutine = StartCoroutine(StartDelay(callback));
         }
 

@@ -76,7 +76,7 @@ namespace Features.Audio
         {
             // Fades start from the current volume, so an interrupted fade continues without a
             // jump.
-            yield return StartCoroutine(FadeEffect(bgmSource.volume, 0f));
+            yield return FadeEffect(bgmSource.volume, 0f);
             bgmSource.Stop();
             coroutine = null;
         }
@@ -85,7 +85,7 @@ namespace Features.Audio
         {
             bgmSource.clip = targetBgm;
             bgmSource.Play();
-            yield return StartCoroutine(FadeEffect(bgmSource.volume, module.BgmVolume));
+            yield return FadeEffect(bgmSource.volume, module.BgmVolume);
             coroutine = null;
         }
 
@@ -94,10 +94,10 @@ namespace Features.Audio
         /// </summary>
         private IEnumerator CrossVolume(AudioClip clip)
         {
-            yield return StartCoroutine(FadeEffect(bgmSource.volume, 0f));
+            yield return FadeEffect(bgmSource.volume, 0f);
             bgmSource.clip = clip;
             bgmSource.Play();
-            yield return StartCoroutine(FadeEffect(bgmSource.volume, module.BgmVolume));
+            yield return FadeEffect(bgmSource.volume, module.BgmVolume);
             coroutine = null;
         }
 

@@ -17,7 +17,7 @@ namespace Features.Audio
     {
         /// <summary>
         /// Clips are cached in the sounds dictionary once loaded, so each file name goes through
-        /// the loader at most once.
+        /// the loader once, or once for each request that overlaps its first load.
         /// </summary>
         private readonly AssetLoader<AudioClip> loader = new AssetLoader<AudioClip>(capacity: 50);
         private readonly Dictionary<string, AudioClip> sounds = new Dictionary<string, AudioClip>();
@@ -121,7 +121,7 @@ namespace Features.Audio
 
         async private Task<AudioClip> GetAudio(string filename)
         {
-            if (sounds.ContainsKey(filename) == false) sounds.Add(filename, await loader.GetAsset(filename));
+            if (sounds.ContainsKey(filename) == false) sounds[filename] = await loader.GetAsset(filename);
 
             return sounds[filename];
         }

@@ -132,7 +132,7 @@ namespace Features.Dialogue
                 // Inserts the description two characters past i, i.e. just after the closing '>'
                 // of the tag that is being read. At that point i still sits on the tag's last
                 // character.
-                line = lyrics[index].Insert(i + 2, trait.Description);
+                line = line.Insert(i + 2, trait.Description);
                 lastId = trait.Id;
             }
         }
@@ -164,7 +164,7 @@ namespace Features.Dialogue
                     if (Typing)
                     {
                         // Restarts typing from the saved i. Text that was already typed is kept.
-                        coroutine.Coroutine = StartCoroutine(Typer(lyrics[index]));
+                        coroutine.Coroutine = StartCoroutine(Typer(line));
                     }
                 }
             }
@@ -291,7 +291,7 @@ namespace Features.Dialogue
         IEnumerator TypePause(float seconds)
         {
             yield return new WaitForSecondsRealtime(seconds);
-            coroutine.Coroutine = StartCoroutine(Typer(lyrics[index]));
+            coroutine.Coroutine = StartCoroutine(Typer(line));
         }
 
         private void TypeLine()
@@ -367,8 +367,10 @@ namespace Features.Dialogue
         private void OnDisable()
         {
             coroutine.Coroutine = null;
-            // The backing field is set directly, so OnChoice does not fire during teardown.
+            // The backing fields are set directly, so OnChoice and OnTyping do not fire during
+            // teardown.
             isChoice = false;
+            typing = false;
             exit = false;
             titleTextView.text = "";
             lineTextView.text = "";

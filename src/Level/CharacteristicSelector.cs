@@ -47,7 +47,8 @@ namespace Features.Level
                 (itemId == 1 && module.SecondCharacteristic == id)
                 )
             {
-                OnSelect();
+                // A reused button left selected has already subscribed again in OnEnable.
+                if (!selected) OnSelect();
             }
             else if (selected)
             {

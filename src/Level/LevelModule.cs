@@ -68,6 +68,7 @@ namespace Features.Level
         private GameObject cutscene;
 
         private Dictionary<string, Sprite> sprites = new Dictionary<string, Sprite>();
+        private AsyncOperationHandle<SpriteAtlas> atlasHandle;
         /// <summary>
         /// Caches GameObject assets for this module. Cleared in Dispose.
         /// </summary>
@@ -435,18 +436,18 @@ namespace Features.Level
 
         /// <summary>
         /// Sprites cloned from an atlas carry a "(Clone)" suffix. Keys use the text before the
-        /// first '('. Two sprites sharing that prefix would make Add throw.
+        /// first '('. Two sprites sharing that prefix would make Add throw. The copies draw from
+        /// the atlas, so its handle is released only in Dispose.
         /// </summary>
         private async Task LoadSprites()
         {
-            AsyncOperationHandle<SpriteAtlas> handle = Addressables.LoadAssetAsync<SpriteAtlas>(atlasPath);
-            SpriteAtlas atlas = await handle.Task;
+            atlasHandle = Addressables.LoadAssetAsync<SpriteAtlas>(atlasPath);
+            SpriteAtlas atlas = await atlasHandle.Task;
             Sprite[] tmp = new Sprite[atlas.spriteCount];
             atlas.GetSprites(tmp);
             for (int i = 0; i < tmp.Length; i++) {
                 sprites.Add(tmp[i].name.Split('(', StringSplitOptions.None)[0], tmp[i]);
             }
-            handle.Release();
         }
 
         /// <summary>
@@ -517,6 +518,7 @@ namespace Features.Level
         {
             base.Dispose();
             loader.Clear();
+            atlasHandle.Release();
         }
 
         #endregion

@@ -27,8 +27,8 @@ namespace Features.Level
         private void UpdateIcon()
         {
             image.sprite = module.Rolls > 0 ? rollsIcon : hpIcon;
-            // Disabled at 1 health or less, so a reroll paid with health never takes health to 0.
-            button.enabled = module.Health > 1;
+            // Disabled when a reroll would be paid with the last health, so health never reaches 0.
+            button.enabled = module.Rolls > 0 || module.Health > 1;
         }
 
         protected override void OnClick()

@@ -15,9 +15,9 @@ namespace Features.Loading
         protected int maxCapacity;
         protected Dictionary<string, T> loaded = new Dictionary<string, T>();
         /// <summary>
-        /// Keys in load order. Pop removes the newest first.
+        /// Keys in load order. Dequeue removes the oldest first.
         /// </summary>
-        protected Stack<string> last = new Stack<string>();
+        protected Queue<string> last = new Queue<string>();
         protected Queue<AsyncOperationHandle<T>> handles = new Queue<AsyncOperationHandle<T>>();
 
         public AssetLoader(int capacity = 50) => maxCapacity = capacity;
@@ -29,8 +29,8 @@ namespace Features.Loading
             if (!loaded.ContainsKey(assetKey))
             {
                 // Two calls with the same key can both miss the cache while one is loading. The
-                // second Add then throws.
-                loaded.Add(assetKey, await Load(assetKey));
+                // second result then replaces the first.
+                loaded[assetKey] = await Load(assetKey);
             }
 
             return loaded[assetKey];
@@ -41,19 +41,19 @@ namespace Features.Loading
             
             if(last.Count > maxCapacity)
 			{
-                // With 50, once 51 keys are recorded the 25 most recent are removed. The handles
+                // With 50, once 51 keys are recorded the 25 oldest are removed. The handles
                 // are kept until Clear.
                 var count = maxCapacity / 2;
                 for (var i = 0; i < count; i++)
                 {
-                    loaded.Remove(last.Pop());
+                    loaded.Remove(last.Dequeue());
                 }
             }
 
             var handle = Addressables.LoadAssetAsync<T>(assetKey);
             var data = await handle.Task;
             handles.Enqueue(handle);
-            last.Push(assetKey);
+            last.Enqueue(assetKey);
 
             return data;
         }

@@ -81,11 +81,10 @@ namespace Features.Loading
             {
                 LoadProgress = asyncOperation.progress;
                 // Unity reports 0.9 once loading is finished and only activation is left.
-                if (asyncOperation.progress >= 0.9f && Time.unscaledTime - loadStartTime > loadingTimeout)
+                if (!asyncOperation.allowSceneActivation && asyncOperation.progress >= 0.9f && Time.unscaledTime - loadStartTime > loadingTimeout)
                 {
                     asyncOperation.allowSceneActivation = true;
-                    // Runs inside the loop. If isDone is not set yet, onComplete can fire again on
-                    // a later frame.
+                    // Runs once: later frames only wait for isDone.
                     yield return endDelayRealtime;
                     onComplete();
                 }

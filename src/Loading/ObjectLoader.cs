@@ -15,7 +15,7 @@ namespace Features.Loading
         protected int maxCapacity;
         protected Transform parent;
         protected Dictionary<string, T> loaded = new Dictionary<string, T>();
-        protected Stack<string> last = new Stack<string>();
+        protected Queue<string> last = new Queue<string>();
         protected Queue<AsyncOperationHandle<GameObject>> handles = new Queue<AsyncOperationHandle<GameObject>>();
 
         public ObjectLoader(int capacity = 50, Transform parent = null)
@@ -46,7 +46,7 @@ namespace Features.Loading
                 var count = maxCapacity / 2;
                 for (var i = 0; i < count; i++)
                 {
-                    loaded.Remove(last.Pop());
+                    loaded.Remove(last.Dequeue());
                 }
             }
 
@@ -54,7 +54,7 @@ namespace Features.Loading
             // A new instance is made for each load, so every cached key owns its own object.
             var data = Object.Instantiate(await handle.Task, parent);
             handles.Enqueue(handle);
-            last.Push(assetKey);
+            last.Enqueue(assetKey);
 
             // Returns null when the prefab has no T.
             return data.GetComponent<T>();

@@ -14,7 +14,7 @@ namespace Features.Localization
         {
             var index = (int) key + 1;
             
-            var lines = content.Split(row_separator).ToList();
+            var lines = content.TrimEnd(row_separator).Split(row_separator).ToList();
             
             foreach (var t in lines)
             {
@@ -26,7 +26,7 @@ namespace Features.Localization
         public List<string> GetText(TextAsset asset, Language key)
         {
             var newLine = new List<string>();
-            var lines = asset.text.Split(row_separator).ToList();
+            var lines = asset.text.TrimEnd(row_separator).Split(row_separator).ToList();
             
             lines.ForEach((line) => newLine.Add(line.Split(line_separator)[(int)key])); 
             

@@ -145,6 +145,7 @@ namespace Features.Localization
         {
             base.Dispose();
             assetLoader.Clear();
+            spriteLoader.Clear();
             // Saves the language on shutdown so the next CreateModule reads it back.
             PlayerPrefs.SetInt("Language", (int)key);
         }

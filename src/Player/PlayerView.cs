@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Features.Modules;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
+using UnityEngine.ResourceManagement.AsyncOperations;
 using UnityEngine.U2D;
 
 namespace Features.Player
@@ -15,6 +16,7 @@ namespace Features.Player
         /// </summary>
         private Dictionary<string, Sprite> sprites = new Dictionary<string, Sprite>();
         private UnityEngine.UI.Image image;
+        private AsyncOperationHandle<SpriteAtlas> handle;
 
         protected override void OnModuleInited()
         {
@@ -23,12 +25,13 @@ namespace Features.Player
         }
 
         /// <summary>
-        /// Copies every sprite out of the atlas and then releases the atlas handle.
+        /// Copies every sprite out of the atlas. The copies draw from the atlas, so its handle is
+        /// released only when the view is destroyed.
         /// </summary>
         async private void Load()
         {
             const string atlasPath = "Assets/Features/Player/Sprites/skins.spriteatlasv2";
-            var handle = Addressables.LoadAssetAsync<SpriteAtlas>(atlasPath);
+            handle = Addressables.LoadAssetAsync<SpriteAtlas>(atlasPath);
             var atlas = await handle.Task;
             Sprite[] sprs = new Sprite[atlas.spriteCount];
 
@@ -36,8 +39,6 @@ namespace Features.Player
 
             // Dictionary.Add throws when two sprites share a name before "(".
             foreach (var spr in sprs) sprites.Add(spr.name.Split('(')[0], spr);
-
-            handle.Release();
 
             UpdateImage();
         }
@@ -51,5 +52,7 @@ namespace Features.Player
         private void UpdateImage() => image.sprite = sprites[module.Mutation.Skin];
 
         private void OnDisable() => module.OnMutationChange -= UpdateImage;
+
+        private void OnDestroy() => handle.Release();
     }
 }

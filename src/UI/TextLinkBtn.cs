@@ -12,7 +12,7 @@ namespace Features.UI
 {
     /// <summary>
     /// Highlights TextMeshPro links under the mouse and reports clicked link IDs to the level
-    /// module. Each link can be clicked once until the window loses focus.
+    /// module. Each link id can be clicked once until the window loses focus.
     /// </summary>
     public class TextLinkBtn : ModuleProvider<LevelModule>, IPointerClickHandler
     {
@@ -24,7 +24,7 @@ namespace Features.UI
         protected int index;
         protected TMP_LinkInfo link;
         protected Window current;
-        protected HashSet<int> clicked = new();
+        protected HashSet<string> clicked = new();
         
         /// <summary>
         /// The index is -1 when no link is under the cursor. Moving off a link restores its colour
@@ -35,14 +35,14 @@ namespace Features.UI
             get => index;
             set
             {
-                // A link that has been clicked keeps its clicked colour, so hover changes are
-                // ignored while the current index is in the clicked set.
-                if (index == value || clicked.Contains(index))
+                if (index == value)
                 {
                     return;
                 }
             
-                ColorLink(originalColor);
+                // A link that has been clicked keeps its clicked colour, so hover changes leave
+                // the links in the clicked set as they are.
+                if (!IsClicked()) ColorLink(originalColor);
             
                 index = value;
             
@@ -53,10 +53,15 @@ namespace Features.UI
                     link = tmpText.textInfo.linkInfo[index];
                 }
             
-                ColorLink(highlightColor);
+                if (!IsClicked()) ColorLink(highlightColor);
             }
         }
         
+        /// <summary>
+        /// Keyed by link id, since the indices start again at 0 in every new text.
+        /// </summary>
+        protected bool IsClicked() => index != -1 && clicked.Contains(link.GetLinkID());
+
         protected virtual void Awake()
         {
             current = GetComponentInParent<Window>();
@@ -147,7 +152,7 @@ namespace Features.UI
         public virtual void OnPointerClick(PointerEventData eventData)
         {
             // Ignores clicks off a link and repeat clicks on a link already used.
-            if (index == -1 || clicked.Contains(index))
+            if (index == -1 || IsClicked())
             {
                 return;
             }
@@ -156,7 +161,7 @@ namespace Features.UI
             
             module.AddLinkedItem(link.GetLinkID());
             
-            clicked.Add(index);
+            clicked.Add(link.GetLinkID());
             ColorLink(clickedColor);
         }
 

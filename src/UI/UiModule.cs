@@ -104,7 +104,7 @@ namespace Features.UI
                     return;
                 }
                 
-                CurrentWindow?.Close();
+                if (windowHistory.Count > 0) windowHistory.Pop().Close();
             }
 
             await LoadWindow(windowInfo);

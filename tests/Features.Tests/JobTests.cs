@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Text.RegularExpressions;
 using Features.Audio;
+using Features.Dialogue;
 using Features.Level;
 using Features.Localization;
 using Features.Modules;
@@ -213,6 +214,29 @@ namespace Features.Tests
         }
 
         [Fact]
+        public void TheBanLineKeepsItsDescriptionThroughAWaitAndARefocusAndEveryLinkTakesAClick()
+        {
+            NewGame("StoryHard");
+            Run("click Transition/Skip", "wait 3", "click Dialogue/Advance", "wait 1.4");
+            var dialogue = Commands.Find("Dialogue");
+            Assert.StartsWith("Сегодня запрещено: гро", Line.GetParsedText());
+            // A wait tag, then a window over the dialogue and back, while the ban is typed.
+            dialogue.GetComponent<DialogueController>().Wait(0.1f);
+            Run("wait 0.2");
+            dialogue.GetComponent<Window>().Focus(false);
+            dialogue.GetComponent<Window>().Focus(true);
+            Run("wait 2");
+            Assert.Contains("Line: \"Сегодня запрещено: громкий рёв запомнить\"", Look());
+
+            // The next line's link is its first again, and then a text with two links.
+            Run("hover Line 35", "click Line", "click Dialogue/Advance", "wait 3", "hover Line 28", "click Line", "hover Line 0", "wait 0.1");
+            Line.text = "<link=\"2\">яркая окраска</link> <link=\"3\">резкий запах</link>";
+            Run("hover Line 0", "click Line", "hover Line 14", "click Line");
+            Assert.Equal(new[] { 0, 1, 2, 3 }, GameManager.Get<PlayerModule>().BanTraits.Select(t => t.Id));
+            Assert.Equal("", Err.ToString());
+        }
+
+        [Fact]
         public void HoveringAnItemOrABanShowsItsHintAfterADelay()
         {
             NewGame();
@@ -251,6 +275,11 @@ namespace Features.Tests
 
             Run("click Reroll", "wait 0.1");
             Assert.Equal(1, GameManager.Get<PlayerModule>().Health);
+
+            // A roll to spend at 1 HP, as a won hard day gives, makes the reroll free again.
+            GameManager.Get<PlayerModule>().Rolls = 1;
+            Run("wait 0.1");
+            Assert.Contains("Offer/Reroll: button on", Look());
             Assert.Equal("", Err.ToString());
         }
 
@@ -272,7 +301,8 @@ namespace Features.Tests
         public void HuntWithoutBannedTraitsWinsAndShowsTheResultWithTheWinDialogue()
         {
             NewGame();
-            ToOverlay();
+            // Continue while the newspaper's dialogue is still typing closes it mid-line.
+            Run("click Transition/Skip", "wait 3", "click Dialogue/Advance", "wait 0.1", "click Continue", "wait 1");
             Run("click Reroll", "click Reroll", "click Confirm", "wait 0.1");
             Assert.Contains("GameOverlay/Player: sprite skin_bird", Look());
 

@@ -20,12 +20,13 @@ namespace Features.Tests
         public void CsvGivesTheColumnOfTheLanguageAndAMissingKeyGivesTheKey()
         {
             var csv = new CsvLoader();
-            csv.Load(Load<TextAsset>("Assets/Features/Loc/Data/uiText.csv").text, Language.English);
+            // A file saved with a newline after its last line reads the same.
+            csv.Load(Load<TextAsset>("Assets/Features/Loc/Data/uiText.csv").text + "\n", Language.English);
             Assert.Equal(("Start", "no such key"), (csv.GetString("start"), csv.GetString("no such key")));
             csv.Load(Load<TextAsset>("Assets/Features/Loc/Data/uiText.csv").text, Language.Russian);
             Assert.Equal("Старт", csv.GetString("start"));
 
-            var lines = csv.GetText(Load<TextAsset>("Assets/Features/Loc/Data/win0.csv"), Language.English);
+            var lines = csv.GetText(new TextAsset(Load<TextAsset>("Assets/Features/Loc/Data/win0.csv").text + "\n"), Language.English);
             Assert.Equal(new[] { "<title:Hunt>The hunt went well! Nobody knew you.", "Rest until tomorrow." }, lines);
         }
 
@@ -40,8 +41,8 @@ namespace Features.Tests
             var third = await loader.GetAsset(Day(3));
             await loader.GetAsset(Day(4));
 
-            Assert.Equal((true, true, false, true), (loader.Contains(Day(1)), loader.Contains(Day(2)), loader.Contains(Day(3)), loader.Contains(Day(4))));
-            Assert.Same(third, Load<TextAsset>(Day(3)));
+            Assert.Equal((false, true, true, true), (loader.Contains(Day(1)), loader.Contains(Day(2)), loader.Contains(Day(3)), loader.Contains(Day(4))));
+            Assert.Same(first, Load<TextAsset>(Day(1)));
 
             loader.Clear();
             Assert.False(loader.Contains(Day(1)));
@@ -61,7 +62,7 @@ namespace Features.Tests
             await loader.GetAsset(hint);
             await loader.GetAsset(picture + ".prefab");
             await loader.GetAsset(hint + ".prefab");
-            Assert.Equal((true, false), (loader.Contains(picture), loader.Contains(picture + ".prefab")));
+            Assert.Equal((false, true), (loader.Contains(picture), loader.Contains(picture + ".prefab")));
 
             held.Release();
             loader.Clear();

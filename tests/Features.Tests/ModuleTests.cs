@@ -43,14 +43,26 @@ namespace Features.Tests
         [Fact]
         public void CloseAllClosesEveryWindowAndEnds()
         {
-            Run("wait 1");
+            // Start replaces the title window with the menu.
+            Run("wait 1", "click Start", "wait 1");
             Open(WindowInfo.Settings, false);
 
             var closing = GameManager.Get<UiModule>().CloseAll();
             Run("wait 2");
 
-            Assert.Equal((null, null), (Shown("StartCutscene"), Shown("Settings")));
+            Assert.Equal((null, null), (Shown("Menu"), Shown("Settings")));
             Assert.True(closing.IsCompleted);
+        }
+
+        [Fact]
+        public void StartClickedWhileTheTitleOpensStopsThePromptBlinking()
+        {
+            Run("wait 0.1", "click Start", "wait 0.05");
+            var prompt = Commands.Find("StartCutscene/Prompt").GetComponent<CanvasGroup>();
+            var alpha = prompt.alpha;
+            Run("wait 0.1");
+
+            Assert.Equal(alpha, prompt.alpha);
         }
 
         [Fact]
