@@ -320,7 +320,7 @@ namespace Features.Dialogue
                     string tag = string.Empty;
                     do
                     {
-                        tag += line[++i].ToString();
+                        tag += line[++i];
                     } while (!line[i + 1].Equals(tagClose));
                     tagReader.Read(tag);
                     // Moves past the last character of the tag and its '>'.
@@ -333,7 +333,7 @@ namespace Features.Dialogue
                         yield return IsSign(line[i]) ? waitForSecondsSign : waitForSeconds;
                     }
 
-                    lineTextView.text += line[i].ToString();
+                    lineTextView.text += line[i];
                     i++;
                 }
             }

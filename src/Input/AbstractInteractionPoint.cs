@@ -6,15 +6,15 @@ namespace Features.Input
     public abstract class AbstractInteractionPoint : MonoBehaviour, IInteract
     {
         /// <summary>
-        /// Layer index 3, cast to LayerMask so it can be assigned as a layer below.
+        /// Layer index 3, which Awake puts this object on.
         /// </summary>
-        protected readonly LayerMask interactLayer = (LayerMask)3;
+        protected readonly LayerMask interactLayer = 3;
 
         public abstract void Act();
 
         protected virtual void Awake()
         {
-            gameObject.layer = (int)interactLayer;
+            gameObject.layer = interactLayer;
         }
 
         public virtual void Select() { }

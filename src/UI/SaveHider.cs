@@ -13,7 +13,7 @@ namespace Features.UI
 
         protected override void UpdateView()
         {
-            show.SetActive(!(module.Data == null));
+            show.SetActive(module.Data != null);
         }
     }
 }

@@ -181,7 +181,7 @@ namespace Features.UI
         /// </summary>
         public void Close()
         {
-            if (windowHistory.Count > 0 && windowHistory.Peek().Opened is true)
+            if (windowHistory.Count > 0 && windowHistory.Peek().Opened)
             {
                 windowHistory.Pop().Close();
             }
@@ -195,7 +195,7 @@ namespace Features.UI
         /// </summary>
         public void ClosePrevious()
         {
-            if (windowHistory.Count > 0 && windowHistory.Peek().Opened is true)
+            if (windowHistory.Count > 0 && windowHistory.Peek().Opened)
             {
                 windowHistory.Pop().Close(ClosePrevious);
             }
