@@ -59,7 +59,7 @@ namespace Features.Level
         public void OnClick()
         {
             module.SelectCharacteristic(id, itemId);
-            // The module event presumably clears other buttons. Selecting after the call keeps
+            // The module event deselects the slot's earlier choice. Selecting after the call keeps
             // this one from clearing itself.
             OnSelect();
         }

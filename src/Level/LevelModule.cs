@@ -443,10 +443,10 @@ namespace Features.Level
         {
             atlasHandle = Addressables.LoadAssetAsync<SpriteAtlas>(atlasPath);
             SpriteAtlas atlas = await atlasHandle.Task;
-            Sprite[] tmp = new Sprite[atlas.spriteCount];
-            atlas.GetSprites(tmp);
-            for (int i = 0; i < tmp.Length; i++) {
-                sprites.Add(tmp[i].name.Split('(', StringSplitOptions.None)[0], tmp[i]);
+            Sprite[] atlasSprites = new Sprite[atlas.spriteCount];
+            atlas.GetSprites(atlasSprites);
+            for (int i = 0; i < atlasSprites.Length; i++) {
+                sprites.Add(atlasSprites[i].name.Split('(', StringSplitOptions.None)[0], atlasSprites[i]);
             }
         }
 

@@ -7,7 +7,7 @@ namespace Features.Localization
     public class CsvLoader
     {
         private readonly char row_separator = '\n';
-        private readonly char line_separator = ';';
+        private readonly char column_separator = ';';
         private readonly Dictionary<string, string> localizedPair = new();
 
         public void Load(string content, Language key)
@@ -16,21 +16,21 @@ namespace Features.Localization
             
             var lines = content.TrimEnd(row_separator).Split(row_separator).ToList();
             
-            foreach (var t in lines)
+            foreach (var line in lines)
             {
-                var list = t.Split(line_separator);
-                localizedPair[list[0]] = list[index];
+                var columns = line.Split(column_separator);
+                localizedPair[columns[0]] = columns[index];
             }
         }
 
         public List<string> GetText(TextAsset asset, Language key)
         {
-            var newLine = new List<string>();
+            var texts = new List<string>();
             var lines = asset.text.TrimEnd(row_separator).Split(row_separator).ToList();
             
-            lines.ForEach((line) => newLine.Add(line.Split(line_separator)[(int)key])); 
+            lines.ForEach((line) => texts.Add(line.Split(column_separator)[(int)key])); 
             
-            return newLine;
+            return texts;
         }
 
         public string GetString(string id)

@@ -10,12 +10,12 @@ namespace Features.Localization
     /// </summary>
     public sealed class TextLocalizator : ModuleProvider<LocModule>
     {
-        private List<LocalizedTextView> text;
+        private List<LocalizedTextView> views;
         
         private void Awake()
         {
             // Only views that are active when Awake runs are collected.
-            text = GetComponentsInChildren<LocalizedTextView>().ToList();
+            views = GetComponentsInChildren<LocalizedTextView>().ToList();
         }
 
         protected override void UpdateView()
@@ -27,7 +27,7 @@ namespace Features.Localization
         
         private void UpdateViews()
         {
-            text.ForEach(UpdateText);
+            views.ForEach(UpdateText);
         }
 
         private void UpdateText(LocalizedTextView item)

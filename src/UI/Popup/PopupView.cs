@@ -10,11 +10,11 @@ namespace Features.UI.Popup
     public sealed class PopupView : MonoBehaviour
     {
         private Queue<PageView> pages = new();
-        private PageView[] array;
+        private PageView[] allPages;
         
         private void Awake()
         {
-            if (array == null)
+            if (allPages == null)
             {
                 Init();
             }
@@ -25,11 +25,11 @@ namespace Features.UI.Popup
         /// </summary>
         private void Init()
         {
-            array = GetComponentsInChildren<PageView>(true);
+            allPages = GetComponentsInChildren<PageView>(true);
             
-            foreach (var t in array)
+            foreach (var page in allPages)
             {
-                t.Init(this);
+                page.Init(this);
             }
         }
 
@@ -40,11 +40,11 @@ namespace Features.UI.Popup
         public void Open()
         {
             pages.Clear();
-            if (array == null)
+            if (allPages == null)
             {
                 Init();
             }
-            pages = new Queue<PageView>(array);
+            pages = new Queue<PageView>(allPages);
             ShowNext();
         }
 
