@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: prefab assets, read from the JSON form of DESIGN §3.
+// Stand-in for the Unity engine: prefab assets, read from their JSON form.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the screen, mouse, keyboard and gamepad, as a command language (DESIGN §5).
+// Stand-in for the Unity engine: the screen, mouse, keyboard and gamepad, as the command language of the README.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -20,7 +20,7 @@ using Xunit;
 
 namespace Features.Tests
 {
-    public class JobTests : Game
+    public class GameplayTests : Game
     {
         [Fact]
         public void StartShowsTitleWithMenuMusicAndStartOpensTheMenu()
